@@ -1,0 +1,29 @@
+// Stand-in for the interface IAppServer of the Midas type library (Borland's midas.dll,
+// imported for COM), which can't be had here. It holds only the members that
+// KNmSConcBD.KNmSConc implements, with the signatures it gives them.
+namespace Midas
+{
+    ///<summary>
+    ///Interfaz del servidor de aplicaciones MIDAS que usa el cliente Delphi
+    ///</summary>
+    public interface IAppServer
+    {
+        object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors,
+            out int ErrorCount, ref object OwnerData);
+
+        object AS_GetRecords(string ProviderName, int Count, out int RecsOut,
+            int Options, string CommandText, ref object Params, ref object OwnerData);
+
+        object AS_DataRequest(string ProviderName, object Data);
+
+        object AS_GetProviderNames();
+
+        object AS_GetParams(string ProviderName, ref object OwnerData);
+
+        object AS_RowRequest(string ProviderName, object Row,
+            int RequestType, ref object OwnerData);
+
+        void AS_Execute(string ProviderName, string CommandText,
+            ref object Params, ref object OwnerData);
+    }
+}
