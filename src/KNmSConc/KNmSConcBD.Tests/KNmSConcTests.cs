@@ -84,6 +84,9 @@ namespace KNmSConcBD.Tests
             Assert.Equal("", error);
             Assert.Equal(1, Login(server, "", out error));
             Assert.Equal("Usuario no valido", error);
+            host.Close();
+            Assert.Equal(1, Login(server, "ana", out error));
+            Assert.NotEqual("", error);
         }
 
         [Fact]
