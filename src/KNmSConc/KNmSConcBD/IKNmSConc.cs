@@ -9,7 +9,7 @@ namespace KNmSConcBD
         /// <summary>
         /// Configura el appserver
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStHost, string pStPuerto);
 
         ///<summary>
         ///Metodo para validar el ingreso del usuario de sesion a un programa

@@ -20,8 +20,8 @@ namespace KNmSConcBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_puerto;
 
         ///<summary>
         ///Metodo contructor de la clase
@@ -34,7 +34,7 @@ namespace KNmSConcBD
         private void InicializaServer()
         {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_puerto);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
 
@@ -503,11 +503,11 @@ namespace KNmSConcBD
         ///<summary>
         ///Se configura el appserver
         ///</summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStHost, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmSConcWCF>(valueA, valueB).Channel;
+            g_host = pStHost;
+            g_puerto = pStPuerto;
+            com = new ServiceWrapper<IKNmSConcWCF>(pStHost, pStPuerto).Channel;
 
         }
 
