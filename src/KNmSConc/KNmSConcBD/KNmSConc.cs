@@ -24,7 +24,7 @@ namespace KNmSConcBD
         string g_puerto;
 
         ///<summary>
-        ///Metodo contructor de la clase
+        ///Metodo constructor de la clase
         ///</summary>
         public KNmSConc()
         {
@@ -48,7 +48,7 @@ namespace KNmSConcBD
             {
                 serviceResponse = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (serviceResponse == null)
-                    return System.DBNull.Value;
+                    return DBNull.Value;
                 else
                     return serviceResponse;
             }
@@ -61,7 +61,7 @@ namespace KNmSConcBD
                 InicializaServer();
                 serviceResponse = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (serviceResponse == null)
-                    return System.DBNull.Value;
+                    return DBNull.Value;
                 else
                     return serviceResponse;
             }
@@ -70,7 +70,7 @@ namespace KNmSConcBD
                 InicializaServer();
                 serviceResponse = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (serviceResponse == null)
-                    return System.DBNull.Value;
+                    return DBNull.Value;
                 else
                     return serviceResponse;
             }
@@ -88,7 +88,7 @@ namespace KNmSConcBD
             if (Params is DBNull) Params = "";
 
             object[] arg;
-            if (Params is Object[] && !(Params is DBNull))
+            if (Params is object[])
                 arg = (object[])Params;
             else
             {
@@ -414,8 +414,7 @@ namespace KNmSConcBD
             try
             {
                 object[] p_dataIN = (object[])pDataIN;
-                int intResult = com.GenerarRMT(p_dataIN);
-                return intResult;
+                return com.GenerarRMT(p_dataIN);
             }
             catch (FaultException ex)
             {
